@@ -102,8 +102,32 @@ public static partial class Parser {
         }
     }
 
+    /// <summary>
+    /// Optional whitespace between tokens.
+    /// </summary>
+    public static FSharpFunc<CharStream<TState>, Reply<Unit>> ws<TState>() {
+        return CharParsers.spaces<TState>();
+    }
+
+    public static FSharpFunc<CharStream<TState>, Reply<string>> str_ws<TState>(string s) {
+        return Primitives.op_DotGreaterGreater(StringParser<TState>().Invoke(s), ws<TState>());
+    }
+
+    /// <summary>
+    /// One or more characters, none of them in chars.
+    /// </summary>
+    public static FSharpFunc<CharStream<Unit>, Reply<string>> notContains(string chars) {
+        return CharParsers.many1Satisfy<Unit>(new CharPredicateHolder(CharParsers.isNoneOf(chars)));
+    }
+
     internal sealed partial class StringLiteralParser<TState> : FSharpFunc<string, FSharpFunc<CharStream<TState>, Reply<string>>> {
         internal StringLiteralParser() {
+        }
+        /// <summary>
+        /// Matches s exactly; the tag table does its own case-insensitive matching.
+        /// </summary>
+        public override FSharpFunc<CharStream<TState>, Reply<string>> Invoke(string s) {
+            return CharParsers.pstring<TState>(s);
         }
     }
 
@@ -111,6 +135,9 @@ public static partial class Parser {
         public FSharpFunc<char, bool> Inner;
         internal CharPredicateHolder(FSharpFunc<char, bool> inner) {
             Inner = inner;
+        }
+        public override bool Invoke(char c) {
+            return Inner.Invoke(c);
         }
     }
 

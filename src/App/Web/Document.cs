@@ -138,5 +138,13 @@ namespace App.Web
                 (tag, builder.Invoke(ListModule.OfArray(closingTags)));
         }
     }
-    
+
+    /// <summary>
+    /// Short samples of HTML text that Parser.document parses.
+    /// </summary>
+    static class Document
+    {
+        internal static readonly string example = "<div class=\"note\"><p>Hello, <b>world</b>!</div>";
+        internal static readonly string fstuple = "<pre><code>let pair = (1, \"one\")</code></pre>";
+    }
 }

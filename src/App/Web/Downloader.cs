@@ -14,7 +14,7 @@ namespace App.Web {
             // field.
             Client = new WebClient();
             // A download or parse failure here surfaces as a type initializer exception.
-            Program.printDoc<AST.Node>(Parser.document, Program.Client.DownloadString("https://developer.mozilla.org/ru/docs/Web/HTML/Element/p"));
+            Program.printDoc<AST.Node>(Parser.document, Program.Client.DownloadString(System.Environment.GetEnvironmentVariable("PAGE_URL") ?? "https://developer.mozilla.org/ru/docs/Web/HTML/Element/p"));
         }
     }
 }

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Core;
 
 using FParsec;
 
-using AST;
+using static AST;
 
 using static FParsec.Primitives;
 using static FParsec.CharParsers;
@@ -49,8 +49,8 @@ namespace App.Web
 
       var singleQuoted = op_DotGreaterGreater(op_GreaterGreaterDot(str("'"), manySatisfy<Unit>(new Parser.CharPredicateForwarder(isNoneOf("'")))), str("'"));
       var doubleQuoted = op_DotGreaterGreater(op_GreaterGreaterDot(str("\""), manySatisfy<Unit>(new Parser.CharPredicateForwarder(isNoneOf("\"")) == null ? null : new Parser.CharPredicateForwarderAlt(isNoneOf("\"")))), str("\""));
-      // An unquoted value stops at quotes and whitespace only, so it can take in ">" or "/".
-      var unquoted = Parser.notContains("'\" \t\r\n");
+      // An unquoted value stops at quotes, whitespace and ">", so it can take in "/".
+      var unquoted = Parser.notContains("'\" \t\r\n>");
       // A "name=value" pair is tried first and rewinds on failure, so a bare attribute name can
       // still match the second branch. Quoted forms come before the unquoted one.
       var value =
@@ -75,7 +75,7 @@ namespace App.Web
       var emptyElementC = op_BarGreaterGreater(
         op_DotGreaterGreater(
           op_DotGreaterGreaterDot(
-            op_DotGreaterGreater(op_GreaterGreaterDot(str("<"), Parser.notContains("/ \r\t\n")), Parser.ws<Unit>()),
+            op_DotGreaterGreater(op_GreaterGreaterDot(str("<"), Parser.notContains("/ \r\t\n<>")), Parser.ws<Unit>()),
             sepEndBy(Parser.attribute, Parser.ws<Unit>())),
           str("/>")),
         new Parser.EmptyElementBuilderAlt());
