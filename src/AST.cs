@@ -12,10 +12,10 @@ public static class AST {
 
 	// replace HTML entities with their corresponding text
 	public static string h2xText(string text) {
-		// Matches an ampersand, one or more ASCII letters and a semicolon, such as "&amp;".
-		// Numeric references like "&#160;" contain digits, so they never match and pass through
-		// unchanged.
-		System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"\&[a-zA-Z]+;", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+		// Matches an ampersand, an ASCII letter, any further letters or digits and a semicolon,
+		// such as "&amp;" or "&frac12;". Numeric references like "&#160;" contain "#", so they
+		// never match and pass through unchanged.
+		System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"\&[a-zA-Z][a-zA-Z0-9]*;", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 		// The whole match, ampersand and semicolon included, is the lookup key, so the table's
 		// keys must carry both. A name absent from the table is removed rather than kept, so
 		// "&foo;" becomes an empty string.

@@ -76,6 +76,7 @@ public class ProgramTests {
         Assert.Equal("<ul><li>a</li><li>b</li></ul>", Xml("<ul><li>a<li>b</ul>"));
         Assert.Equal("<dl><dt>a</dt><dd>b</dd><dt>c</dt></dl>", Xml("<dl><dt>a<dd>b<dt>c</dl>"));
         Assert.Equal("<table><tr><td>a</td></tr><tr><td>b</td></tr></table>", Xml("<table><tr><td>a<tr><td>b</table>"));
+        Assert.Equal("<table><tr><td>a</td><th>b</th><td>c</td></tr></table>", Xml("<table><tr><td>a<th>b<td>c</table>"));
     }
 
     [Fact]

@@ -120,8 +120,8 @@ namespace App.Web
                 Entry("tbody", c, "thead", "tbody", "tfoot", "tr"),
                 Entry("tfoot", c, "thead", "tbody", "tfoot", "tr"),
                 Entry("tr", c, "thead", "tbody", "tfoot", "tr"),
-                Entry("th", c, "thead", "tbody", "tfoot", "tr"),
-                Entry("td", c, "thead", "tbody", "tfoot", "tr")
+                Entry("th", c, "thead", "tbody", "tfoot", "tr", "td", "th"),
+                Entry("td", c, "thead", "tbody", "tfoot", "tr", "td", "th")
             });
         }
 
