@@ -194,11 +194,11 @@ public static class AST {
 			// A non-Node argument throws InvalidCastException here rather than returning a result.
 			Node node = (Node)obj;
 			if (this == null)
-				if ((Node)obj == null)
+				if (node == null)
 					return 0;
 				else
 					return -1;
-			else if ((Node)obj == null)
+			else if (node == null)
 				return 1;
 			else {
 				int num  = this._tag;
@@ -283,29 +283,28 @@ public static class AST {
 			// This branch mirrors the F# pattern and does not run for a C# instance call, since
 			// "this" is never null there.
 			if (this == null)
-				return (object)obj == null;
+				return obj == null;
 			else {
 				Node node = obj as Node;
 				if (node != null) {
-					Node node2 = node;
-					if (this._tag != node2._tag)
+					if (this._tag != node._tag)
 						return false;
 
 					switch (this.Tag) {
 					case 1: { // Element
 						Node.Element element  = (Node.Element)this;
-						Node.Element element2 = (Node.Element)node2;
+						Node.Element element2 = (Node.Element)node;
 						return string.Equals(element._name, element2._name)
 							&& element._attributes.Equals(element2._attributes, comp)
 							&& element._childNodes.Equals(element2._childNodes, comp);
 					} case 2: // Comment
-						return string.Equals(((Node.Comment)this).item, ((Node.Comment)node2).item);
+						return string.Equals(((Node.Comment)this).item, ((Node.Comment)node).item);
 					case 3: // Doctype
-						return string.Equals(((Node.Doctype)this).item, ((Node.Doctype)node2).item);
+						return string.Equals(((Node.Doctype)this).item, ((Node.Doctype)node).item);
 					case 4: // Document
-						return ((Node.Document)this).item.Equals(((Node.Document)node2).item, comp);
+						return ((Node.Document)this).item.Equals(((Node.Document)node).item, comp);
 					default: // Text
-						return string.Equals(((Node.Text)this).item, ((Node.Text)node2).item);
+						return string.Equals(((Node.Text)this).item, ((Node.Text)node).item);
 					}
 				}
 
@@ -316,7 +315,7 @@ public static class AST {
 
 		public bool Equals(Node obj) {
 			if (this == null)
-				return (object)obj == null;
+				return obj == null;
 			else if (obj == null)
 				return false;
 			else {
@@ -366,8 +365,7 @@ public static class AST {
 
 
 		public override string ToString() {
-			Node this_ = this;
-			return this_.ToXNode().ToString();
+			return this.ToXNode().ToString();
 		}
 	}
 

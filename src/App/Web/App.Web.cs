@@ -32,7 +32,7 @@ namespace App.Web
         /// </summary>
         static HtmlEntityMap()
         {
-            FSharpMap<string, string> fSharpMap = MapModule.OfList(ListModule.OfArray(new Tuple<string, string>[]
+            EntityMap = MapModule.OfList(ListModule.OfArray(new Tuple<string, string>[]
             {
             Tuple.Create("&amp;", "&"),
             Tuple.Create("&lt;", "<"),
@@ -273,10 +273,6 @@ namespace App.Web
             Tuple.Create("&hearts;", "♥"),
             Tuple.Create("&diams;", "♦")
             }));
-
-            // A static readonly field can only be assigned here, so this is the single point where
-            // the table is published.
-            EntityMap = fSharpMap;
         }
     }
 }

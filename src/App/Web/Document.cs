@@ -76,17 +76,11 @@ public static class TagData {
     /// match; for ["dd","dt"] it tries "&lt;dd" then "&lt;dt".
     /// </summary>
     public override Microsoft.FSharp.Core.FSharpFunc<FParsec.CharStream<Microsoft.FSharp.Core.Unit>, FParsec.Reply<System.String>> Invoke(Microsoft.FSharp.Collections.FSharpList<System.String> l) {
-      Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<FParsec.CharStream<Microsoft.FSharp.Core.Unit>, FParsec.Reply<System.String>>> a;
-      Microsoft.FSharp.Core.FSharpFunc<System.String, System.String> c;
-      String m = "<";
-      c = new TagData.PrefixConcat(m);
-      Microsoft.FSharp.Core.FSharpFunc<System.String, Microsoft.FSharp.Core.FSharpFunc<FParsec.CharStream<Microsoft.FSharp.Core.Unit>, FParsec.Reply<System.String>>> p = new TagData.CaseInsensitiveParser();
-      a = Microsoft.FSharp.Collections.ListModule.Map<System.String, Microsoft.FSharp.Core.FSharpFunc<FParsec.CharStream<Microsoft.FSharp.Core.Unit>, FParsec.Reply<System.String>>>((Microsoft.FSharp.Core.FSharpFunc<System.String, Microsoft.FSharp.Core.FSharpFunc<FParsec.CharStream<Microsoft.FSharp.Core.Unit>, FParsec.Reply<System.String>>>)(new TagData.FunctionComposer(c, p)), l);
-      Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<FParsec.CharStream<Microsoft.FSharp.Core.Unit>, FParsec.Reply<System.String>>> s = a;
+      Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Core.FSharpFunc<FParsec.CharStream<Microsoft.FSharp.Core.Unit>, FParsec.Reply<System.String>>> tagParsers =
+        Microsoft.FSharp.Collections.ListModule.Map(new TagData.FunctionComposer(new TagData.PrefixConcat("<"), new TagData.CaseInsensitiveParser()), l);
       // The alternatives are tried in list order, so a name that is a prefix of a later one
       // shadows it: "<h" would match before "<header" if listed first.
-      Microsoft.FSharp.Core.FSharpFunc<FParsec.CharStream<Microsoft.FSharp.Core.Unit>, FParsec.Reply<System.String>> t = Primitives.choice<System.String, Microsoft.FSharp.Core.Unit>((System.Collections.Generic.IEnumerable<Microsoft.FSharp.Core.FSharpFunc<FParsec.CharStream<Microsoft.FSharp.Core.Unit>, FParsec.Reply<System.String>>>)s);
-      return new TagData.ParserWrapper(t);
+      return new TagData.ParserWrapper(Primitives.choice(tagParsers));
     }
   }
   

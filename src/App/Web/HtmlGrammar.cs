@@ -48,7 +48,7 @@ namespace App.Web
       DoctypeParser = pipe3(Parser.str_ws<Unit>("<!doctype"), Parser.notContains(">"), str(">"), new Parser.DoctypeNodeFactory());
 
       var singleQuoted = op_DotGreaterGreater(op_GreaterGreaterDot(str("'"), manySatisfy<Unit>(new Parser.CharPredicateForwarder(isNoneOf("'")))), str("'"));
-      var doubleQuoted = op_DotGreaterGreater(op_GreaterGreaterDot(str("\""), manySatisfy<Unit>(new Parser.CharPredicateForwarder(isNoneOf("\"")) == null ? null : new Parser.CharPredicateForwarderAlt(isNoneOf("\"")))), str("\""));
+      var doubleQuoted = op_DotGreaterGreater(op_GreaterGreaterDot(str("\""), manySatisfy<Unit>(new Parser.CharPredicateForwarderAlt(isNoneOf("\"")))), str("\""));
       // An unquoted value stops at quotes, whitespace and ">", so it can take in "/".
       var unquoted = Parser.notContains("'\" \t\r\n>");
       // A "name=value" pair is tried first and rewinds on failure, so a bare attribute name can
