@@ -39,7 +39,7 @@ public static partial class Parser {
 
     public static FSharpFunc<CharStream<Unit>, Reply<AST.Node>> emptyElement {
         get {
-            return HtmlGrammar.ElementTagParser;
+            return HtmlGrammar.EmptyElementParser;
         }
     }
 
@@ -53,7 +53,7 @@ public static partial class Parser {
     /// Pairs a forwarding parser with its mutable reference cell, which lets recursive rules use
     /// the node parser before it is defined.
     /// </summary>
-    internal static Tuple<FSharpFunc<CharStream<Unit>, Reply<AST.Node>>, FSharpRef<FSharpFunc<CharStream<Unit>, Reply<AST.Node>>>> ElementCell {
+    internal static Tuple<FSharpFunc<CharStream<Unit>, Reply<AST.Node>>, FSharpRef<FSharpFunc<CharStream<Unit>, Reply<AST.Node>>>> ForwardedNodeParserPair {
         get {
             return HtmlGrammar.ForwardedNodeParserPair;
         }
@@ -70,7 +70,7 @@ public static partial class Parser {
 
     public static FSharpFunc<CharStream<Unit>, Reply<AST.Node>> node {
         get {
-            return HtmlGrammar.TextFallbackParser;
+            return HtmlGrammar.ForwardedNodeParser;
         }
     }
 
@@ -87,12 +87,11 @@ public static partial class Parser {
     }
 
     /// <summary>
-    /// Chooses between elements that need an explicit end tag and those whose end tag may be left
-    /// out.
+    /// Chooses among the elements whose end tag may be left out, tried in the order of their table.
     /// </summary>
     public static FSharpFunc<CharStream<Unit>, Reply<AST.Node>> optinalEndedElement {
         get {
-            return HtmlGrammar.ElementChoiceParser;
+            return HtmlGrammar.OptionalEndedElementParser;
         }
     }
 

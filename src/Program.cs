@@ -22,10 +22,10 @@ public static partial class Program
     [EntryPoint]
     public static int Main(string[] argv)
     {
-        // Touching Attempts runs the Downloader static constructor first, so the page is
+        // Touching Init runs the Downloader static constructor first, so the page is
         // downloaded, parsed and printed before the greeting line.
-        App.Web.Downloader.Attempts = 0;
-        _ = App.Web.Downloader.Attempts;
+        App.Web.Downloader.Init = 0;
+        _ = App.Web.Downloader.Init;
         ExtraTopLevelOperators.PrintFormatLine<Unit>(new PrintfFormat<Microsoft.FSharp.Core.Unit, System.IO.TextWriter, Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>("Hello World from F#!"));
         return 0;
     }

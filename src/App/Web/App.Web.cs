@@ -23,7 +23,7 @@ namespace App.Web
         /// </summary>
         internal static readonly FSharpMap<string, string> EntityMap;
 
-        internal static int LookupCounter;
+        internal static int Init;
 
         /// <summary>
         /// The runtime runs this once, before the first use of the type, so every reader sees the

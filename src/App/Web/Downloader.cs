@@ -7,7 +7,7 @@ namespace App.Web {
         internal static readonly WebClient Client;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static int Attempts;
+        internal static int Init;
 
         static Downloader() {
             // Client must be assigned before the download, because Program.Client reads this

@@ -23,14 +23,14 @@ namespace App.Web
     internal static readonly NodeParser CommentParser;
     internal static readonly NodeParser DoctypeParser;
     internal static readonly AttrParser AttributeParser;
-    internal static readonly NodeParser ElementTagParser;
+    internal static readonly NodeParser EmptyElementParser;
     internal static readonly NodeParser ScriptAndStyleParser;
     internal static readonly Tuple<NodeParser, FSharpRef<NodeParser>> ForwardedNodeParserPair;
     internal static readonly FSharpRef<NodeParser> NodeSlot;
-    internal static readonly NodeParser TextFallbackParser;
+    internal static readonly NodeParser ForwardedNodeParser;
     internal static readonly NodesParser NodeListParser;
     internal static readonly NodeParser ElementWithChildrenParser;
-    internal static readonly NodeParser ElementChoiceParser;
+    internal static readonly NodeParser OptionalEndedElementParser;
     internal static readonly NodeParser DocumentParser;
 
     static HtmlGrammar()
@@ -81,7 +81,7 @@ namespace App.Web
         new Parser.EmptyElementBuilderAlt());
       // A generic self-closing tag is tried before the known void tags. attempt lets a tag without
       // "/>" rewind and be read as a void element, where a closing ">" alone is also accepted.
-      ElementTagParser = op_LessBarGreater(attempt(emptyElementC), emptyElement);
+      EmptyElementParser = op_LessBarGreater(attempt(emptyElementC), emptyElement);
 
       var elementParser = new Parser.ElementParserFactory();
       ScriptAndStyleParser = new Parser.NodeForwarder(choice(new NodeParser[] {
@@ -90,8 +90,8 @@ namespace App.Web
       }));
 
       ForwardedNodeParserPair = createParserForwardedToRef<Node, Unit>();
-      NodeSlot = Parser.ElementCell.Item2;
-      TextFallbackParser = Parser.ElementCell.Item1;
+      NodeSlot = Parser.ForwardedNodeParserPair.Item2;
+      ForwardedNodeParser = Parser.ForwardedNodeParserPair.Item1;
 
       NodeListParser = many(Parser.node);
 
@@ -106,7 +106,7 @@ namespace App.Web
       var elementByName = new Parser.ElementByNameParserFactory(elementsMap);
       var tagNameToNode = new Parser.TagNameToNodeParser(new Parser.TupleFirstSelector(), elementByName);
       var elementsList = ListModule.Map(new Parser.TagNameToNodeParserAlt(tagNameToNode, new Parser.AttemptWrapper()), TagData.elems);
-      ElementChoiceParser = new Parser.NodeForwarderAlt(choice(elementsList));
+      OptionalEndedElementParser = new Parser.NodeForwarderAlt(choice(elementsList));
 
       // Order matters: the more specific forms are tried first, and each is wrapped in attempt so
       // a partial match rewinds the input for the next choice. Plain text is last and unwrapped,
