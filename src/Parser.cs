@@ -167,9 +167,9 @@ public static partial class Parser {
         }
     }
 
-    internal sealed class CharPredicateForwarder : FSharpFunc<char, bool> {
+    internal sealed class SingleQuotedCharPredicate : FSharpFunc<char, bool> {
         public FSharpFunc<char, bool> Inner;
-        internal CharPredicateForwarder(FSharpFunc<char, bool> inner) {
+        internal SingleQuotedCharPredicate(FSharpFunc<char, bool> inner) {
             Inner = inner;
         }
         public override bool Invoke(char c) {
@@ -177,9 +177,9 @@ public static partial class Parser {
         }
     }
 
-    internal sealed class CharPredicateForwarderAlt : FSharpFunc<char, bool> {
+    internal sealed class DoubleQuotedCharPredicate : FSharpFunc<char, bool> {
         public FSharpFunc<char, bool> Inner;
-        internal CharPredicateForwarderAlt(FSharpFunc<char, bool> inner) {
+        internal DoubleQuotedCharPredicate(FSharpFunc<char, bool> inner) {
             Inner = inner;
         }
         public override bool Invoke(char c) {
@@ -253,8 +253,8 @@ public static partial class Parser {
         }
     }
 
-    internal sealed class EmptyElementBuilderAlt : FSharpFunc<Tuple<string, FSharpList<Tuple<string, string>>>, AST.Node> {
-        internal EmptyElementBuilderAlt() {
+    internal sealed class SelfClosingElementBuilder : FSharpFunc<Tuple<string, FSharpList<Tuple<string, string>>>, AST.Node> {
+        internal SelfClosingElementBuilder() {
         }
         public override AST.Node Invoke(Tuple<string, FSharpList<Tuple<string, string>>> a) {
             return AST.Node.NewElement(a.Item1, a.Item2, FSharpList<AST.Node>.Empty);
@@ -347,9 +347,9 @@ public static partial class Parser {
         }
     }
 
-    internal sealed class StringForwarderAlt : FSharpFunc<CharStream<Unit>, Reply<string>> {
+    internal sealed class ContentEndForwarder : FSharpFunc<CharStream<Unit>, Reply<string>> {
         public FSharpFunc<CharStream<Unit>, Reply<string>> Inner;
-        internal StringForwarderAlt(FSharpFunc<CharStream<Unit>, Reply<string>> inner) {
+        internal ContentEndForwarder(FSharpFunc<CharStream<Unit>, Reply<string>> inner) {
             Inner = inner;
         }
         public override Reply<string> Invoke(CharStream<Unit> stream) {
@@ -386,7 +386,7 @@ public static partial class Parser {
                     FSharpList<FSharpFunc<CharStream<Unit>, Reply<string>>>.Cons(
                         StringParser<Unit>().Invoke("</"),
                         FSharpList<FSharpFunc<CharStream<Unit>, Reply<string>>>.Empty));
-            FSharpFunc<CharStream<Unit>, Reply<string>> contentEnd = new StringForwarderAlt(Primitives.choice(endings));
+            FSharpFunc<CharStream<Unit>, Reply<string>> contentEnd = new ContentEndForwarder(Primitives.choice(endings));
             // "<" and the name are matched as plain strings, so a longer name that starts with
             // this one also matches here.
             FSharpFunc<CharStream<Unit>, Reply<string>> openingTag =
@@ -439,10 +439,10 @@ public static partial class Parser {
         }
     }
 
-    internal sealed class TagNameToNodeParserAlt : FSharpFunc<Tuple<string, FSharpFunc<CharStream<Unit>, Reply<string>>>, FSharpFunc<CharStream<Unit>, Reply<AST.Node>>> {
+    internal sealed class AttemptedTagNameToNodeParser : FSharpFunc<Tuple<string, FSharpFunc<CharStream<Unit>, Reply<string>>>, FSharpFunc<CharStream<Unit>, Reply<AST.Node>>> {
         public FSharpFunc<Tuple<string, FSharpFunc<CharStream<Unit>, Reply<string>>>, FSharpFunc<CharStream<Unit>, Reply<AST.Node>>> first;
         public FSharpFunc<FSharpFunc<CharStream<Unit>, Reply<AST.Node>>, FSharpFunc<CharStream<Unit>, Reply<AST.Node>>> second;
-        internal TagNameToNodeParserAlt(FSharpFunc<Tuple<string, FSharpFunc<CharStream<Unit>, Reply<string>>>, FSharpFunc<CharStream<Unit>, Reply<AST.Node>>> first, FSharpFunc<FSharpFunc<CharStream<Unit>, Reply<AST.Node>>, FSharpFunc<CharStream<Unit>, Reply<AST.Node>>> second) {
+        internal AttemptedTagNameToNodeParser(FSharpFunc<Tuple<string, FSharpFunc<CharStream<Unit>, Reply<string>>>, FSharpFunc<CharStream<Unit>, Reply<AST.Node>>> first, FSharpFunc<FSharpFunc<CharStream<Unit>, Reply<AST.Node>>, FSharpFunc<CharStream<Unit>, Reply<AST.Node>>> second) {
             this.first = first;
             this.second = second;
         }
@@ -451,9 +451,9 @@ public static partial class Parser {
         }
     }
 
-    internal sealed class NodeForwarderAlt : FSharpFunc<CharStream<Unit>, Reply<AST.Node>> {
+    internal sealed class OptionalEndedElementForwarder : FSharpFunc<CharStream<Unit>, Reply<AST.Node>> {
         public FSharpFunc<CharStream<Unit>, Reply<AST.Node>> Inner;
-        internal NodeForwarderAlt(FSharpFunc<CharStream<Unit>, Reply<AST.Node>> inner) {
+        internal OptionalEndedElementForwarder(FSharpFunc<CharStream<Unit>, Reply<AST.Node>> inner) {
             Inner = inner;
         }
         public override Reply<AST.Node> Invoke(CharStream<Unit> stream) {
@@ -461,9 +461,9 @@ public static partial class Parser {
         }
     }
 
-    internal sealed class NodeForwarderSecond : FSharpFunc<CharStream<Unit>, Reply<AST.Node>> {
+    internal sealed class NodeChoiceForwarder : FSharpFunc<CharStream<Unit>, Reply<AST.Node>> {
         public FSharpFunc<CharStream<Unit>, Reply<AST.Node>> Inner;
-        internal NodeForwarderSecond(FSharpFunc<CharStream<Unit>, Reply<AST.Node>> inner) {
+        internal NodeChoiceForwarder(FSharpFunc<CharStream<Unit>, Reply<AST.Node>> inner) {
             Inner = inner;
         }
         public override Reply<AST.Node> Invoke(CharStream<Unit> stream) {

@@ -47,8 +47,8 @@ namespace App.Web
 
       DoctypeParser = pipe3(Parser.str_ws<Unit>("<!doctype"), Parser.notContains(">"), str(">"), new Parser.DoctypeNodeFactory());
 
-      var singleQuoted = op_DotGreaterGreater(op_GreaterGreaterDot(str("'"), manySatisfy<Unit>(new Parser.CharPredicateForwarder(isNoneOf("'")))), str("'"));
-      var doubleQuoted = op_DotGreaterGreater(op_GreaterGreaterDot(str("\""), manySatisfy<Unit>(new Parser.CharPredicateForwarderAlt(isNoneOf("\"")))), str("\""));
+      var singleQuoted = op_DotGreaterGreater(op_GreaterGreaterDot(str("'"), manySatisfy<Unit>(new Parser.SingleQuotedCharPredicate(isNoneOf("'")))), str("'"));
+      var doubleQuoted = op_DotGreaterGreater(op_GreaterGreaterDot(str("\""), manySatisfy<Unit>(new Parser.DoubleQuotedCharPredicate(isNoneOf("\"")))), str("\""));
       // An unquoted value stops at quotes, whitespace and ">", so it can take in "/".
       var unquoted = Parser.notContains("'\" \t\r\n>");
       // A "name=value" pair is tried first and rewinds on failure, so a bare attribute name can
@@ -78,7 +78,7 @@ namespace App.Web
             op_DotGreaterGreater(op_GreaterGreaterDot(str("<"), Parser.notContains("/ \r\t\n<>")), Parser.ws<Unit>()),
             sepEndBy(Parser.attribute, Parser.ws<Unit>())),
           str("/>")),
-        new Parser.EmptyElementBuilderAlt());
+        new Parser.SelfClosingElementBuilder());
       // A generic self-closing tag is tried before the known void tags. attempt lets a tag without
       // "/>" rewind and be read as a void element, where a closing ">" alone is also accepted.
       EmptyElementParser = op_LessBarGreater(attempt(emptyElementC), emptyElement);
@@ -105,8 +105,8 @@ namespace App.Web
       var elementsMap = MapModule.OfList(TagData.elems);
       var elementByName = new Parser.ElementByNameParserFactory(elementsMap);
       var tagNameToNode = new Parser.TagNameToNodeParser(new Parser.TupleFirstSelector(), elementByName);
-      var elementsList = ListModule.Map(new Parser.TagNameToNodeParserAlt(tagNameToNode, new Parser.AttemptWrapper()), TagData.elems);
-      OptionalEndedElementParser = new Parser.NodeForwarderAlt(choice(elementsList));
+      var elementsList = ListModule.Map(new Parser.AttemptedTagNameToNodeParser(tagNameToNode, new Parser.AttemptWrapper()), TagData.elems);
+      OptionalEndedElementParser = new Parser.OptionalEndedElementForwarder(choice(elementsList));
 
       // Order matters: the more specific forms are tried first, and each is wrapped in attempt so
       // a partial match rewinds the input for the next choice. Plain text is last and unwrapped,
@@ -123,7 +123,7 @@ namespace App.Web
       // The node choice is stored into the shared reference only now, after every parser that
       // reaches nodes through it has been built; element children and the node list recurse
       // through this reference.
-      Parser.nodeRef.Value = new Parser.NodeForwarderSecond(node);
+      Parser.nodeRef.Value = new Parser.NodeChoiceForwarder(node);
 
       // Leading and trailing whitespace is skipped, and eof makes any unparsed remainder fail the
       // whole document.
